@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Reflection;
 using System.Text;
 using System.Threading.Tasks;
+using System.Web.Script.Serialization;
 using Xunit;
 
 namespace BRARENEX.Common.Tests
@@ -101,6 +103,12 @@ namespace BRARENEX.Common.Tests
             Assert.Equal("key-100", received[1]);
             Assert.StartsWith("{\"type\":2,\"deviceName\":\"P01\",\"engineName\":\"RTK01\",\"warnContent\":\"plane offset over limit\",\"warnTime\":\"", received[2]);
             Assert.EndsWith("[INFO] PRJ100-" + MonitorConfig.OMMSUrl + "-" + received[2] + "-{\"code\":200,\"msg\":\"Success\"}", LastLogLine());
+
+            // quotes, backslashes and line breaks in the names and text stay in their fields
+            received = SendOMMSMsgTo("{\"code\":200,\"msg\":\"Success\"}", 2, "P\"01\"", "RTK\\01", "offset\r\nover \"limit\"");
+            Dictionary<string, object> warning = new JavaScriptSerializer().Deserialize<Dictionary<string, object>>(received[2]);
+            Assert.Equal(new object[] { 2, "P\"01\"", "RTK\\01", "offset\r\nover \"limit\"" },
+                new[] { warning["type"], warning["deviceName"], warning["engineName"], warning["warnContent"] });
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.ServiceModel;
 using Xunit;
 
@@ -85,9 +86,13 @@ namespace BRARENEX.Common.Tests
         }
 
         [Fact]
-        public void ExecuteMetod_ReturnsNullWhenTheServiceFaults()
+        public void EachClient_ThrowsWhenTheServiceFaults()
         {
-            Assert.Null(CallHosted("dbservice", TransferMode.Buffered, uri => new DBOperationClient().ExecuteMetod<ITestService>(uri, "Fail")));
+            Assert.Throws<TargetInvocationException>(() => CallHosted("algorithmservice", TransferMode.Buffered, uri => new AlgServerClient().ExecuteMetod<ITestService>(uri, "Fail")));
+            Assert.Throws<TargetInvocationException>(() => CallHosted("dbservice", TransferMode.Buffered, uri => new DBOperationClient().ExecuteMetod<ITestService>(uri, "Fail")));
+            Assert.Throws<TargetInvocationException>(() => CallHosted("masterservice", TransferMode.Streamed, uri => new MasServerClient().ExecuteMetod<ITestService>(uri, "Fail")));
+            Assert.Throws<TargetInvocationException>(() => CallHosted("rcvservice", TransferMode.Buffered, uri => new RcvServerClient().ExecuteMetod<ITestService>(uri, "Fail")));
+            Assert.Throws<TargetInvocationException>(() => CallHosted("slvservice", TransferMode.Buffered, uri => new SlvServerClient().ExecuteMetod<ITestService>(uri, "Fail")));
         }
     }
 }

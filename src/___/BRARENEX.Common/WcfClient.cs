@@ -67,7 +67,7 @@ namespace BRARENEX.Common
                     catch (Exception)
                     {
                         (channel as ICommunicationObject).Abort();
-                        return null;
+                        throw;
                     }
                 }
             }
@@ -137,7 +137,7 @@ namespace BRARENEX.Common
                     catch (Exception)
                     {                        
                         (channel as ICommunicationObject).Abort();
-                        return null;
+                        throw;
                     }
                 }
             }
@@ -207,7 +207,7 @@ namespace BRARENEX.Common
                     catch (Exception)
                     {
                         (channel as ICommunicationObject).Abort();
-                        return null;
+                        throw;
                     }
                 }
             }
@@ -277,7 +277,7 @@ namespace BRARENEX.Common
                     catch (Exception)
                     {                       
                         (channel as ICommunicationObject).Abort();
-                        return null;                        
+                        throw;
                     }
                 }
             }
@@ -347,7 +347,7 @@ namespace BRARENEX.Common
                     catch (Exception)
                     {
                         (channel as ICommunicationObject).Abort();
-                        return null;
+                        throw;
                     }
                 }
             }

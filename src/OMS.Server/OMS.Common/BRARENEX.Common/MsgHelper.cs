@@ -6,6 +6,7 @@ using Smn;
 using System.IO;
 using System.Reflection;
 using System.Collections.Specialized;
+using System.Web;
 
 namespace BRARENEX.Common
 {
@@ -66,7 +67,7 @@ namespace BRARENEX.Common
             try
             {
                 string jsonPost = String.Format("{{\"type\":{0},\"deviceName\":\"{1}\",\"engineName\":\"{2}\",\"warnContent\":\"{3}\",\"warnTime\":\"{4}\"}}",
-                    type.ToString(), stationName, postEngineName, detail, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+                    type.ToString(), HttpUtility.JavaScriptStringEncode(stationName), HttpUtility.JavaScriptStringEncode(postEngineName), HttpUtility.JavaScriptStringEncode(detail), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
 
                 string url = string.Format("{0}/{1}/monitorWarn", MonitorConfig.OMMSUrl, MonitorConfig.OMMSProjectNum);
 
