@@ -5,7 +5,7 @@ namespace BRARENEX.Common
     public class MonitorCommon
     {
         public static int StationResultMessageLength = 51;
-        public const int satellitePeriod = 0x15094;
+        public const int satellitePeriod = 86164;
         public static double CheckDogPromptOuttime = 2592000.0;
         public static GPStime CurrentNavTime = new GPStime();
         public static double LcCoef1_G = 77.0;
@@ -52,11 +52,11 @@ namespace BRARENEX.Common
             Bg_R = 2.99792458E+08 / Fg_R;
         }
 
-        public const int secondsNumberOfAWeek = 0x93a80;
-        public const int secondsNumberOfADay = 0x15180;
-        public const int secondsNumberOfAHour = 0xe10;
-        public const int minutesNumberOfADay = 0x5a0;
-        public const int hoursNumberOfADay = 0x18;
+        public const int secondsNumberOfAWeek = 604800;
+        public const int secondsNumberOfADay = 86400;
+        public const int secondsNumberOfAHour = 3600;
+        public const int minutesNumberOfADay = 1440;
+        public const int hoursNumberOfADay = 24;
         public const double GM = 398600500000000.0;
         public const double we = 7.2921151467E-05;
         public const double C2 = -0.00048416685;
@@ -69,9 +69,9 @@ namespace BRARENEX.Common
         public const double factorDMF = 0.032;
         public const double DZ = 0.0002;
         public const int smoothWindow = 49;
-        public const int subSectionOfZTD = 0x90;
+        public const int subSectionOfZTD = 144;
         public const double initialNw = 36.0;
-        public const int searchVolume = 0x9c4;
+        public const int searchVolume = 2500;
         public const double ratio = 1.8;
         public const double c1Limit = 0.25;
         public const double cwLimit = 0.2;
@@ -156,32 +156,32 @@ namespace BRARENEX.Common
         public static string cs = "";
         public static string brdc = "000";
         public static int prn = 0;
-        public static int sleep = 0x19;
+        public static int sleep = 25;
 
         public static int GetSatNo(int sys, int prn)
         {
-            int num = prn;
+            int satNo = prn;
             if (sys == 0)
             {
-                num = prn;
+                satNo = prn;
             }
             else if (sys == 1)
             {
-                num = prn+33;
+                satNo = prn+33;
             }
             else if (sys == 2)
             {
-                num = prn+33+25;
+                satNo = prn+33+25;
             }
             else if (sys == 3)
             {
-                num = prn+33+25+64;
+                satNo = prn+33+25+64;
             }
             else
             {
-                num = 0;
+                satNo = 0;
             }
-            return num;
+            return satNo;
         }
 
         public const int RTCMPhaseRange = 0x800000;
