@@ -2,7 +2,6 @@ namespace BRARENEX.Common
 {
     using System;
     using System.Collections.Generic;
-    using System.Linq;
     using GNSSBase.BaseCls;
 
     public class MonitorConfig
@@ -13,7 +12,7 @@ namespace BRARENEX.Common
         {
             get
             {
-                Dictionary<int, int> dictionary = new Dictionary<int, int>();
+                Dictionary<int, int> leapSecondCounts = new Dictionary<int, int>();
                 foreach (string key in  LeapSecondsStatistics.Keys)
                 {
                     if ((DateTime.Now -  LeapSecondsStatistics[key].newestTime).TotalMinutes > 10.0)
@@ -21,26 +20,26 @@ namespace BRARENEX.Common
                         continue;
                     }
 
-                    if (Enumerable.Contains(dictionary.Keys,  LeapSecondsStatistics[key].LeapSecondValue))
+                    if (leapSecondCounts.ContainsKey(LeapSecondsStatistics[key].LeapSecondValue))
                     {
-                        dictionary[ LeapSecondsStatistics[key].LeapSecondValue]++;
+                        leapSecondCounts[LeapSecondsStatistics[key].LeapSecondValue]++;
                     }
                     else
                     {
-                        dictionary.Add( LeapSecondsStatistics[key].LeapSecondValue, 1);
+                        leapSecondCounts.Add(LeapSecondsStatistics[key].LeapSecondValue, 1);
                     }
                 }
-                var num = LeapSecondDefault;
-                int num2 = 0;
-                foreach (int key in dictionary.Keys)
+                int mostLeapSecond = LeapSecondDefault;
+                int mostCount = 0;
+                foreach (int key in leapSecondCounts.Keys)
                 {
-                    if (dictionary[key] > num2)
+                    if (leapSecondCounts[key] > mostCount)
                     {
-                        num = key;
-                        num2 = dictionary[key];
+                        mostLeapSecond = key;
+                        mostCount = leapSecondCounts[key];
                     }
                 }
-                return num;
+                return mostLeapSecond;
             }
         }
 
@@ -49,14 +48,14 @@ namespace BRARENEX.Common
             return utcTime.AddSeconds(LeapSecond);
         }
 
-        public static DateTime GetUtcTimefromGpst(DateTime utcTime)
+        public static DateTime GetUtcTimefromGpst(DateTime gpsTime)
         {
-            return utcTime.AddSeconds(-1.0*LeapSecond);
+            return gpsTime.AddSeconds(-1.0*LeapSecond);
         }
 
         public static double GetFracOfDay(DateTime Time)
         {
-            return (Time -  Time.Date).TotalSeconds / 86400.0;
+            return (Time -  Time.Date).TotalSeconds / MonitorCommon.secondsNumberOfADay;
         }
 
         public static string UsedLanguage = "zh";
