@@ -31,7 +31,6 @@ namespace BRARENEX.Common
         {
             try
             {
-                string file = pathName;
                 Type[] types = new Type[1] { typeof(HSAConfigContent) }; 
                 XmlSerializer xs = new XmlSerializer(typeof(ArrayList), types);
                 Stream fs = new FileStream(pathName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
@@ -52,7 +51,6 @@ namespace BRARENEX.Common
         {
             try
             {
-                string file = pathName;
                 Type[] types = new Type[1] { typeof(HSAConfigContent) };
                 XmlSerializer xs = new XmlSerializer(typeof(ArrayList), types);
                 Stream fs = new FileStream(pathName, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);

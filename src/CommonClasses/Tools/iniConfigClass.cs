@@ -15,10 +15,8 @@ namespace BRARENEX.Common
         {
             StringBuilder retVal = new StringBuilder(0xff);
             string filePath = AppDomain.CurrentDomain.SetupInformation.ApplicationBase + filename;
-            string key = m_key;
-            GetPrivateProfileString(section, key, "无法读取对应数值！", retVal, 0xff, filePath);
-            string str4 = retVal.ToString();
-            return str4;
+            GetPrivateProfileString(section, m_key, "无法读取对应数值！", retVal, 0xff, filePath);
+            return retVal.ToString();
         }
 
         public static void setIniValue(string section, string key, string m_value, string filename)
