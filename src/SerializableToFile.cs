@@ -27,25 +27,25 @@ namespace BRARENEX.Common
         /// 保存配置类
         /// </summary>
         /// <typeparam name="T"></typeparam>
-        /// <param name="serverStopModeContent"></param>
+        /// <param name="config"></param>
         /// <param name="name"></param>
-        public static void SaveConfig<T>(T serverStopModeContent,String name)
+        public static void SaveConfig<T>(T config,String name)
         {
             string path = AppDomain.CurrentDomain.BaseDirectory+ "xml\\"+  name + ".xml";
             using (StreamWriter sw = new StreamWriter(path, false, Encoding.GetEncoding("gb2312")))
             {
-                Type type = serverStopModeContent.GetType();
+                Type type = config.GetType();
                 XmlSerializer xs = new XmlSerializer(type);
-                xs.Serialize(sw, serverStopModeContent);
+                xs.Serialize(sw, config);
             }
         }
         /// <summary>
         /// 保存配置类
         /// </summary>
         /// <typeparam name="T"></typeparam>
-        /// <param name="serverStopModeContent"></param>
+        /// <param name="config"></param>
         /// <param name="name"></param>
-        public static void SaveConfig<T>(T serverStopModeContent, String name,String savePath)
+        public static void SaveConfig<T>(T config, String name,String savePath)
         {
             if(!Directory.Exists(savePath+"\\xml\\"))
             {
@@ -54,9 +54,9 @@ namespace BRARENEX.Common
             string path = savePath + "\\xml\\" + name + ".xml";
             using (StreamWriter sw = new StreamWriter(path, false, Encoding.GetEncoding("gb2312")))
             {
-                Type type = serverStopModeContent.GetType();
+                Type type = config.GetType();
                 XmlSerializer xs = new XmlSerializer(type);
-                xs.Serialize(sw, serverStopModeContent);
+                xs.Serialize(sw, config);
             }
         }
     }
