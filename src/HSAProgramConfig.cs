@@ -33,9 +33,10 @@ namespace BRARENEX.Common
             {
                 Type[] types = new Type[1] { typeof(HSAConfigContent) }; 
                 XmlSerializer xs = new XmlSerializer(typeof(ArrayList), types);
-                Stream fs = new FileStream(pathName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-                m_winserverList = (ArrayList)xs.Deserialize(fs);
-                fs.Close();
+                using (Stream fs = new FileStream(pathName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                {
+                    m_winserverList = (ArrayList)xs.Deserialize(fs);
+                }
             }
             catch (Exception ex)
             {
@@ -53,9 +54,10 @@ namespace BRARENEX.Common
             {
                 Type[] types = new Type[1] { typeof(HSAConfigContent) };
                 XmlSerializer xs = new XmlSerializer(typeof(ArrayList), types);
-                Stream fs = new FileStream(pathName, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
-                xs.Serialize(fs, m_winserverList);
-                fs.Close();
+                using (Stream fs = new FileStream(pathName, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
+                {
+                    xs.Serialize(fs, m_winserverList);
+                }
             }
             catch (Exception ex)
             {

@@ -16,11 +16,12 @@ namespace BRARENEX.Common
         public static T LoadConfig<T>(String name)
         {
             String path = AppDomain.CurrentDomain.BaseDirectory + "xml\\" + name + ".xml";
-            FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-            XmlSerializer xs = new XmlSerializer(typeof(T));
-            T t = (T)xs.Deserialize(fs);
-            fs.Close();
-            return t;
+            using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            {
+                XmlSerializer xs = new XmlSerializer(typeof(T));
+                T t = (T)xs.Deserialize(fs);
+                return t;
+            }
         }
 
         /// <summary>

@@ -27,9 +27,10 @@ namespace BRARENEX.Common
                     SaveConfig();
                 }
                 XmlSerializer xs = new XmlSerializer(typeof(SystemConfigContent));
-                Stream fs = new FileStream(m_strPathName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-                m_sysConfig = (SystemConfigContent)xs.Deserialize(fs);
-                fs.Close();
+                using (Stream fs = new FileStream(m_strPathName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                {
+                    m_sysConfig = (SystemConfigContent)xs.Deserialize(fs);
+                }
             }
             catch (Exception objException)
             {

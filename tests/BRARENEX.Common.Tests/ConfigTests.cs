@@ -2,6 +2,8 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
 using Xunit;
 
 namespace BRARENEX.Common.Tests
@@ -9,6 +11,35 @@ namespace BRARENEX.Common.Tests
     public class ConfigTests
     {
         private static readonly string BaseDirectory = AppDomain.CurrentDomain.BaseDirectory;
+
+        private static bool IsFree(string path)
+        {
+            try
+            {
+                using (new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
+                return true;
+            }
+            catch (IOException)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// The config classes show a failed load or save in a MessageBox, which waits for a click:
+        /// run it on its own thread, see whether the file is free while the box shows, then close the box.
+        /// </summary>
+        private static bool FileIsFreeWhileTheErrorShows(Action loadOrSave, string path)
+        {
+            Thread thread = new Thread(() => loadOrSave());
+            thread.Start();
+            Assert.True(SpinWait.SpinUntil(() => Application.OpenForms.Count > 0, 10000));
+            bool free = IsFree(path);
+            Form box = Application.OpenForms[0];
+            box.Invoke((Action)box.Close);
+            thread.Join();
+            return free;
+        }
 
         [Fact]
         public void HSAConfig_TestInitConfig_SavesTheFiveServersThatLoadConfigReadsBack()
@@ -20,6 +51,13 @@ namespace BRARENEX.Common.Tests
             Assert.Equal(new[] { "HCMonitorDBServer", "HCMonitorMasterServer", "HCMonitorReceiverServer", "HCMonitorAlgorithmServer", "HCMonitorSlaveServer" },
                 HSAConfig.WinServerList.Cast<HSAConfigContent>().Select(c => c.ServerName));
             Assert.Equal("BRARENEX.Monitor.DBServer.exe", ((HSAConfigContent)HSAConfig.WinServerList[0]).ProgramName);
+
+            // a file it cannot read, or a list it cannot write, leaves the file closed
+            string path = BaseDirectory + "BrokenHSAConfig.xml";
+            File.WriteAllText(path, "<ArrayOfAnyType><anyType");
+            Assert.True(FileIsFreeWhileTheErrorShows(() => HSAConfig.LoadConfig(path), path));
+            HSAConfig.WinServerList = new ArrayList { new ServerStopModeContent() };
+            Assert.True(FileIsFreeWhileTheErrorShows(() => HSAConfig.SaveConfig(path), path));
         }
 
         [Fact]
@@ -31,6 +69,12 @@ namespace BRARENEX.Common.Tests
 
             Assert.Equal(new[] { "BRARENEX.Monitor.MasterTest.exe", "BRARENEX.Monitor.SlaveTest.exe", "BRARENEX.Monitor.AlgorithmTest.exe", "BRARENEX.Monitor.DBTest.exe", "BRARENEX.Monitor.ReceiverTest.exe" },
                 HSAProgramConfig.WinServerList.Cast<HSAConfigContent>().Select(c => c.ProgramName));
+
+            string path = BaseDirectory + "BrokenHSAProgramConfig.xml";
+            File.WriteAllText(path, "<ArrayOfAnyType><anyType");
+            Assert.True(FileIsFreeWhileTheErrorShows(() => HSAProgramConfig.LoadConfig(path), path));
+            HSAProgramConfig.WinServerList = new ArrayList { new ServerStopModeContent() };
+            Assert.True(FileIsFreeWhileTheErrorShows(() => HSAProgramConfig.SaveConfig(path), path));
         }
 
         [Fact]
@@ -55,6 +99,9 @@ namespace BRARENEX.Common.Tests
             SystemConfig.SysConfig = new SystemConfigContent();
             SystemConfig.LoadConfig();
             Assert.Equal("127.0.0.1", SystemConfig.SysConfig.MasterIP);
+
+            File.WriteAllText(BaseDirectory + "SystemConfig.xml", "<SystemConfigContent><MasterIP>");
+            Assert.True(FileIsFreeWhileTheErrorShows(SystemConfig.LoadConfig, BaseDirectory + "SystemConfig.xml"));
         }
 
         [Fact]
@@ -66,6 +113,11 @@ namespace BRARENEX.Common.Tests
             Assert.Equal(2, loaded.MasterStopMode);
             Assert.Equal(3, loaded.AlgorithmStopMode);
             Assert.Equal(1, loaded.DatabaseStopMode);
+
+            string path = BaseDirectory + "xml\\BrokenServerStopMode.xml";
+            File.WriteAllText(path, "<ServerStopModeContent><MasterStopMode>");
+            Assert.Throws<InvalidOperationException>(() => SerializableToFile.LoadConfig<ServerStopModeContent>("BrokenServerStopMode"));
+            Assert.True(IsFree(path));
         }
 
         [Fact]
