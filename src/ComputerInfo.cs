@@ -93,12 +93,14 @@ namespace BRARENEX.Common
             try
             {
                 int retCPUNum = 0;
-                ManagementObjectSearcher mosCPU=
-                    new ManagementObjectSearcher("Select * from Win32_ComputerSystem");
-
-                foreach (ManagementObject moCPU in mosCPU.Get())
+                using (ManagementObjectSearcher mosCPU=
+                    new ManagementObjectSearcher("Select * from Win32_ComputerSystem"))
+                using (ManagementObjectCollection mocCPU = mosCPU.Get())
                 {
-                    retCPUNum = int.Parse(moCPU["NumberOfLogicalProcessors"].ToString());
+                    foreach (ManagementObject moCPU in mocCPU)
+                    {
+                        retCPUNum = int.Parse(moCPU["NumberOfLogicalProcessors"].ToString());
+                    }
                 }
                 return retCPUNum;
             }
@@ -207,6 +209,10 @@ namespace BRARENEX.Common
                                 ip = UnicastIPAddressInformation.Address;
                                 break;
                             }
+                        }
+                        if (!ip.Equals(IPAddress.Any))
+                        {
+                            break;
                         }
                     }
                 }
@@ -384,49 +390,54 @@ namespace BRARENEX.Common
         /// </summary>
         public void GetComputerRealTimeInfo(string masterIP)
         {
-            ManagementClass csProductClass = new ManagementClass("Win32_ComputerSystem");
-            ManagementObjectCollection csCollection = csProductClass.GetInstances();
-            foreach (ManagementObject mo in csCollection)
+            using (ManagementClass csProductClass = new ManagementClass("Win32_ComputerSystem"))
+            using (ManagementObjectCollection csCollection = csProductClass.GetInstances())
             {
-                if (null != mo["TotalPhysicalMemory"])
+                foreach (ManagementObject mo in csCollection)
                 {
-                    this.PhysicalMemory = Int64.Parse(mo["TotalPhysicalMemory"].ToString());
+                    if (null != mo["TotalPhysicalMemory"])
+                    {
+                        this.PhysicalMemory = Int64.Parse(mo["TotalPhysicalMemory"].ToString());
+                    }
                 }
             }
 
-            ManagementClass osProductClass = new ManagementClass("Win32_OperatingSystem");
-            ManagementObjectCollection osCollection = osProductClass.GetInstances();
-            foreach (ManagementObject mo in osCollection)
+            using (ManagementClass osProductClass = new ManagementClass("Win32_OperatingSystem"))
+            using (ManagementObjectCollection osCollection = osProductClass.GetInstances())
             {
-                if (null != mo["FreePhysicalMemory"])
+                foreach (ManagementObject mo in osCollection)
                 {
-                    this.AvailableMemory = 1024L * Int64.Parse(mo["FreePhysicalMemory"].ToString());
+                    if (null != mo["FreePhysicalMemory"])
+                    {
+                        this.AvailableMemory = 1024L * Int64.Parse(mo["FreePhysicalMemory"].ToString());
+                    }
                 }
             }
 
             if(null!=masterIP)
             {
-                Ping pingSender = new Ping();
-
-                // Create a buffer of data to be transmitted.
-                string data = "test data abcabc";
-                byte[] buffer = Encoding.ASCII.GetBytes(data);
-
-                // Set Timeout to 120 milliseconds.
-                int timeout = 120;
-
-                // The data packet cannot be fragmented.
-                PingOptions options = new PingOptions();
-                options.DontFragment = true;
-
-                PingReply reply = pingSender.Send(masterIP, timeout, buffer, options);
-                if (reply.Status == IPStatus.Success)
+                using (Ping pingSender = new Ping())
                 {
-                    NetDelay = int.Parse(reply.RoundtripTime.ToString());
-                }
-                else
-                {
-                    NetDelay = -1;
+                    // Create a buffer of data to be transmitted.
+                    string data = "test data abcabc";
+                    byte[] buffer = Encoding.ASCII.GetBytes(data);
+
+                    // Set Timeout to 120 milliseconds.
+                    int timeout = 120;
+
+                    // The data packet cannot be fragmented.
+                    PingOptions options = new PingOptions();
+                    options.DontFragment = true;
+
+                    PingReply reply = pingSender.Send(masterIP, timeout, buffer, options);
+                    if (reply.Status == IPStatus.Success)
+                    {
+                        NetDelay = int.Parse(reply.RoundtripTime.ToString());
+                    }
+                    else
+                    {
+                        NetDelay = -1;
+                    }
                 }
             }
             else
@@ -472,7 +483,7 @@ namespace BRARENEX.Common
                     {
                         if (diskList.Contains(drive.Name.Substring(0, 1)))
                         {
-                            this.DriveDisk = this.DriveDisk + ";" + drive.Name + "," + (drive.TotalSize / 1024 / 1024).ToString("0.00") + "," + (drive.TotalFreeSpace / 1024 / 1024).ToString("0.00");
+                            this.DriveDisk = this.DriveDisk + ";" + drive.Name + "," + (drive.TotalSize / 1024.0 / 1024).ToString("0.00") + "," + (drive.TotalFreeSpace / 1024.0 / 1024).ToString("0.00");
                             tempCount++;
                         }
                     }

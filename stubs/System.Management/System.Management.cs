@@ -2,6 +2,7 @@
 // The library references it only when not built on Windows. It answers just the WMI classes and properties
 // that ComputerInfo reads, each from this machine: /proc, /sys, System.Environment and NetworkInterface.
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Net.NetworkInformation;
@@ -10,7 +11,7 @@ using System.Runtime.InteropServices;
 
 namespace System.Management
 {
-    public class ManagementClass
+    public class ManagementClass : Component
     {
         private readonly string m_path;
 
@@ -25,7 +26,7 @@ namespace System.Management
         }
     }
 
-    public class ManagementObjectSearcher
+    public class ManagementObjectSearcher : Component
     {
         private readonly string m_query;
 
@@ -86,8 +87,15 @@ namespace System.Management
         }
     }
 
-    public class ManagementObjectCollection : List<ManagementObject>
+    public class ManagementObjectCollection : List<ManagementObject>, IDisposable
     {
+        /// <summary>
+        /// Nothing to release: the instances are read into memory.
+        /// </summary>
+        public void Dispose()
+        {
+        }
+
         internal static ManagementObjectCollection Of(string className)
         {
             ManagementObjectCollection instances = new ManagementObjectCollection();

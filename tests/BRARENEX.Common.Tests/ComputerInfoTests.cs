@@ -49,6 +49,11 @@ namespace BRARENEX.Common.Tests
 
             Assert.Equal(DriveInfo.GetDrives().Count(d => d.IsReady), info.DriveCount);
             Assert.Contains("/,", info.DriveDisk);
+            // sizes in megabytes, to two decimals
+            foreach (DriveInfo drive in DriveInfo.GetDrives().Where(d => d.IsReady))
+            {
+                Assert.Contains(drive.Name + "," + (drive.TotalSize / 1024.0 / 1024).ToString("0.00") + ",", info.DriveDisk);
+            }
 
             info.GetComputerDisk(new List<string> { "C" });
             Assert.Equal(0, info.DriveCount);
