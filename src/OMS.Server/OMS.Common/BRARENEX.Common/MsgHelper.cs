@@ -90,7 +90,10 @@ namespace BRARENEX.Common
 
                     byte[] requestBuffer = System.Text.Encoding.UTF8.GetBytes(jsonPost);
                     httpWebRequest.ContentLength = requestBuffer.Length;
-                    httpWebRequest.GetRequestStream().Write(requestBuffer, 0, requestBuffer.Length);
+                    using (Stream requestStream = httpWebRequest.GetRequestStream())
+                    {
+                        requestStream.Write(requestBuffer, 0, requestBuffer.Length);
+                    }
                     HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
                     using (StreamReader sr = new StreamReader(httpWebResponse.GetResponseStream(),
                         System.Text.Encoding.UTF8))
